@@ -1,0 +1,115 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps a 10-day streak in "DailyBonus" (1..10) and the last claim time in "LastReward".
+/// </summary>
+public class DailyBonusManager : MonoBehaviour
+{
+    public GameObject dailyBonusPanel;
+    public DailyBonusItem[] dailyBonusItems;
+    public DailyBonusItem selectedBonus;
+
+    private void Start()
+    {
+        if (!PlayerPrefs.HasKey("DailyBonus"))
+        {
+            PlayerPrefs.SetInt("DailyBonus", 1);
+        }
+
+        // Counts calendar days since the last claim. 0 means already claimed today; 1 advances the
+        // streak, wrapping 10 to 1; more than 1 restarts at day 1. With no saved claim, LastReward
+        // reads 0, the 1970 epoch, so the streak restarts.
+        int lastDay = CheckDayPassed();
+
+        print("两次签到的间隔时间: " + lastDay);
+
+        if (lastDay < 1)
+        {
+            return; //今天已经签到
+        }
+
+        else if (lastDay == 1)
+        {
+            int index = PlayerPrefs.GetInt("DailyBonus") + 1;
+            if (index > 10)
+                index = 1;
+
+            PlayerPrefs.SetInt("DailyBonus", index);
+        }
+        else if (lastDay > 1)
+        {
+            PlayerPrefs.SetInt("DailyBonus", 1);
+        }
+
+        int _reward = PlayerPrefs.GetInt("DailyBonus");
+        // The streak day is 1-based and the item array 0-based. Items before it show as awarded.
+        RewardDailyBonus(_reward - 1);
+    }
+
+    private void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.D))
+        {
+            PlayerPrefs.DeleteAll();
+        }
+    }
+
+
+    int CheckDayPassed()
+    {
+        long lastReward = (long)PlayerPrefs.GetInt("LastReward");
+        System.DateTime currentDate = UnixTimeToDateTime(lastReward);
+        int leftTime = (System.DateTime.Now.Date - currentDate.Date).Days;
+        return leftTime;
+
+    }
+
+    void RewardDailyBonus(int index)
+    {
+        dailyBonusPanel.SetActive(true);
+
+        for (int i = 0; i < dailyBonusItems.Length; i++)
+        {
+            if (i < index)
+            {
+                dailyBonusItems[i].state = DailyBonusItem.State.Awarded;
+                dailyBonusItems[i].StateUpdate();
+            }
+            else if (i == index)
+            {
+                dailyBonusItems[i].state = DailyBonusItem.State.Selected;
+                dailyBonusItems[i].StateUpdate();
+                selectedBonus = dailyBonusItems[i];
+            }
+            else
+            {
+                dailyBonusItems[i].state = DailyBonusItem.State.Unselected;
+                dailyBonusItems[i].StateUpdate();
+            }
+        }
+    }
+
+    public void Claim()
+    {
+        selectedBonus.Claim();
+        // Stored in an int as whole seconds since 1970 UTC.
+        int rewardDate = DateTimeToUnixTime(System.DateTime.Now);
+        PlayerPrefs.SetInt("LastReward", rewardDate);
+        print("Reward Date: " + rewardDate);
+        PlayerPrefs.SetInt("Daily200", 2);
+
+    }
+
+    int DateTimeToUnixTime(System.DateTime dateTime)
+    {
+        int unixTime = (int)(System.DateTime.UtcNow.Subtract(new System.DateTime(1970, 1, 1))).TotalSeconds;
+        return unixTime;
+    }
+
+    public System.DateTime UnixTimeToDateTime(long unixtime)
+    {
+        System.DateTime dtDateTime = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
+        dtDateTime = dtDateTime.AddSeconds(unixtime);
+        return dtDateTime;
+    }
+}
