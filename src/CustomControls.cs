@@ -601,7 +601,7 @@ public class CustomControls : MonoBehaviour
 
     public void DeActivateArrow()
     {
-        handArrows[WeaponUpgrades.selectedBowNo].SetActive(false);
+        handArrows[WeaponUpgrades.selectedArrowNo].SetActive(false);
     }
 
     /// <summary>

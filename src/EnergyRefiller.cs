@@ -149,7 +149,7 @@ public class EnergyRefiller : MonoBehaviour
     {
         if (_purchasePreview._purchaseType == EnergyPurchasePreview.PurchaseType.Coins)
         {
-            if (PlayerPrefs.GetInt("TotalCoins") < _purchasePreview.costOfRefill)
+            if (PlayerPrefs.GetInt("PlayerCurrency") < _purchasePreview.costOfRefill)
             {
                 Notify("Not Enough Coins", 3f);
                 return;
@@ -161,7 +161,7 @@ public class EnergyRefiller : MonoBehaviour
             // Bars are granted before the coins are deducted. PurchaseEnergy stops adding at max
             // bars, but the full cost is still charged.
             PurchaseEnergyAmount(_purchasePreview.barsToRefill);
-            PlayerPrefs.SetInt("TotalCoins", PlayerPrefs.GetInt("TotalCoins") - costOfRefill);
+            PlayerPrefs.SetInt("PlayerCurrency", PlayerPrefs.GetInt("PlayerCurrency") - costOfRefill);
         }
         else if (_purchasePreview._purchaseType == EnergyPurchasePreview.PurchaseType.Inapp)
         {
