@@ -444,7 +444,9 @@ public static class Scenes
         go.tag = "Enemy";
         go.layer = EnemyLayer;
         go.transform.rotation = Quaternion.LookRotation(Vector3.back);
-        go.AddComponent<CapsuleCollider>().center = new Vector3(0, 1, 0);
+        CapsuleCollider bodyCollider = go.AddComponent<CapsuleCollider>();
+        bodyCollider.center = new Vector3(0, 0.85f, 0);
+        bodyCollider.height = 1.7f;
         SphereCollider notifyArea = go.AddComponent<SphereCollider>();
         notifyArea.isTrigger = true;
         notifyArea.radius = 8;
@@ -461,7 +463,7 @@ public static class Scenes
         Obj("Bow", go.transform);
         GameObject healthCanvas = Obj("HealthCanvas", go.transform, new Vector3(0, 2.3f, 0));
         Transform spine = Obj("Spine", go.transform, new Vector3(0, 1.4f, 0)).transform;
-        GameObject head = Obj("Head", go.transform, new Vector3(0, 1.8f, 0));
+        GameObject head = Obj("Head", go.transform, new Vector3(0, 1.9f, 0));
         head.AddComponent<SphereCollider>().radius = 0.25f;
         Transform raycaster = Obj("NotifyRaycaster", go.transform, new Vector3(0, 1, 0)).transform;
 

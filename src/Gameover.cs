@@ -243,6 +243,8 @@ public class Gameover : MonoBehaviour
 
 	public void ShowRewardAd(){
 		AudioManagerComponent.ButtonTapSound();
+        // This video is not a weapon video, whatever the shop's last video set.
+        myAdController._AdController.RewaredVideoCase = 0;
         myAdController._AdController.showVideo("gameover");
 	}
 

@@ -12,6 +12,7 @@ namespace ControlFreak2
     public static class CF2Input
     {
         static readonly Dictionary<string, int> downFrame = new Dictionary<string, int>(), upFrame = new Dictionary<string, int>();
+        internal static void Reset() { downFrame.Clear(); upFrame.Clear(); }
         public static void Press(string name) { downFrame[name] = Time.frameCount + 1; }
         public static void Release(string name) { upFrame[name] = Time.frameCount + 1; }
         public static bool GetButtonDown(string name) { int f; return downFrame.TryGetValue(name, out f) && f == Time.frameCount; }

@@ -93,6 +93,7 @@ namespace UnityEngine
             log.Clear(); guiLabels.Clear(); Gizmos.lines.Clear();
             pendingScene = -1; loadedScene = -1; quitRequested = false; building = 0;
             Time.Reset(); PlayerPrefs.DeleteAll(); Input.Reset(); Physics.queriesHitTriggers = true;
+            ControlFreak2.CF2Input.Reset(); CnControls.CnInputManager.axes.Clear();
         }
 
         // ---- lifecycle ----
