@@ -28,7 +28,9 @@ public class LevelTests
             PlayerPrefs.SetInt("arrowPurchaseStatus1", 1);
             PlayerPrefs.SetInt("EuippedArrowNo1", 1);
         });
-        Play.Do("GameManager SelectLevel 7", "wait 0.1");
+        Play.Do("GameManager SelectLevel 7", "wait 0.3");
+        Assert.Equal("2", Play.Text("EnemiesCountText"));
+        Assert.Same(Player.transform, Play.Get<FieldOfView>("Enemy1").playerTarget);
         Assert.Equal("" + Scenes.levelArrows[7], Play.Text("ArrowsText"));
         Slider health = Play.Get<Slider>("HealthSlider"), stamina = Play.Get<Slider>("StaminaSlider");
         Assert.Equal(Scenes.levelLives[7], health.maxValue);

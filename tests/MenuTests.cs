@@ -130,6 +130,12 @@ public class MenuTests
         Assert.True(Play.Shown("MainmenuPanel") && !Play.Shown("InAppPurchasePanel") && Play.Shown("MainArcher"));
         Assert.Equal(2, Play.Get<AudioSource>("GameManager").played.FindAll(c => c.name == "tap").Count);
 
+        Play.Do("GameManager SoundButton", "GameManager LoadMainmenu");
+        Assert.Equal(0, PlayerPrefs.GetInt("SoundStatus"));
+        Assert.Equal(2, Play.Get<AudioSource>("GameManager").played.Count);
+        Play.Do("GameManager SoundButton");
+        Assert.True(Settings.soundStatus);
+
         Play.Do("GameManager ExitGame");
         Assert.True(Play.Shown("ExitPanel") && !Play.Shown("MainmenuPanel"));
         Play.Do("GameManager feedback");
