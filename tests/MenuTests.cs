@@ -404,32 +404,29 @@ public class MenuTests
         Assert.Equal(6, PlayerPrefs.GetInt("EnergyBar"));
     }
 
-    [Fact]
-    public void M13_BarsEarnedWhileClosedAreAddedAtStart()
+    static void Away(int bars, int seconds)
     {
         Play.Scene(0, 0, () =>
         {
-            PlayerPrefs.SetInt("EnergyBar", 3);
-            PlayerPrefs.SetInt("EnergyTimer", Now - 200);
+            PlayerPrefs.SetInt("EnergyBar", bars);
+            PlayerPrefs.SetInt("EnergyTimer", Now - seconds);
         });
+    }
+
+    [Fact]
+    public void M13_BarsEarnedWhileClosedAreAddedAtStart()
+    {
+        Away(3, 200);
         Assert.Equal(5, PlayerPrefs.GetInt("EnergyBar"));
         Play.Do("wait 1.1");
         Assert.Equal("Next Energy: 00:01:09", Play.Text("EnergyTimerText"));
 
-        Play.Scene(0, 0, () =>
-        {
-            PlayerPrefs.SetInt("EnergyBar", 3);
-            PlayerPrefs.SetInt("EnergyTimer", Now - 40);
-        });
+        Away(3, 40);
         Assert.Equal(3, PlayerPrefs.GetInt("EnergyBar"));
         Play.Do("wait 1.1");
         Assert.Equal("Next Energy: 00:00:49", Play.Text("EnergyTimerText"));
 
-        Play.Scene(0, 0, () =>
-        {
-            PlayerPrefs.SetInt("EnergyBar", 5);
-            PlayerPrefs.SetInt("EnergyTimer", Now - 10000);
-        });
+        Away(5, 10000);
         Assert.Equal(7, PlayerPrefs.GetInt("EnergyBar"));
     }
 

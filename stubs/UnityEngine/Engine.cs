@@ -436,26 +436,25 @@ namespace UnityEngine
             GameObject go = obj as GameObject;
             if (go == null)
             {
-                Component c = (Component)obj;
-                if (c.isActiveAndEnabledOrInactive()) Send(c, "OnDestroy", null);
-                c.destroyed = true;
-                c.gameObject.components.Remove(c);
+                Ended((Component)obj);
+                ((Component)obj).gameObject.components.Remove((Component)obj);
                 return;
             }
             foreach (GameObject g in Tree(go))
             {
-                foreach (Component c in g.components.ToArray())
-                {
-                    MonoBehaviour mb = c as MonoBehaviour;
-                    if (mb != null && mb.awoken) Send(c, "OnDestroy", null);
-                    c.destroyed = true;
-                }
+                foreach (Component c in g.components.ToArray()) Ended(c);
                 g.destroyed = true;
                 objects.Remove(g);
             }
             if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
         }
 
-        static bool isActiveAndEnabledOrInactive(this Component c) { return c is MonoBehaviour && ((MonoBehaviour)c).awoken; }
+        /// <summary>OnDestroy goes to a behaviour that was awoken.</summary>
+        static void Ended(Component c)
+        {
+            MonoBehaviour mb = c as MonoBehaviour;
+            if (mb != null && mb.awoken) Send(c, "OnDestroy", null);
+            c.destroyed = true;
+        }
     }
 }
