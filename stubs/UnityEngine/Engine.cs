@@ -218,11 +218,7 @@ namespace UnityEngine
         }
         internal static void CancelInvoke(MonoBehaviour mb, string method)
         {
-            invokes.RemoveAll(i => i.target == (Object)mb && (method == null || i.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return invokes.Exists(i => ReferenceEquals(i.target, mb) && i.method == method);
+            invokes.RemoveAll(i => i.target == (Object)mb && i.method == method);
         }
 
         static void RunInvokes()
@@ -243,11 +239,6 @@ namespace UnityEngine
             coroutines.Add(co);
             Step(co);
             return co;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour mb)
-        {
-            foreach (Coroutine co in coroutines) if (ReferenceEquals(co.owner, mb)) co.done = true;
         }
 
         static void RunCoroutines()

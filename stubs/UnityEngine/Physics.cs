@@ -13,23 +13,18 @@ namespace UnityEngine
         public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Acceleration }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public float mass = 1;
-        public bool freezeRotation, isKinematic, useGravity = true;
+        public bool freezeRotation, isKinematic;
 
-        /// <summary>A force acts for one fixed step of 0.02 s.</summary>
+        /// <summary>A force acts for one fixed step of 0.02 s, on a mass of 1.</summary>
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (mode == ForceMode.Force) velocity += force * 0.02f / mass;
-            else if (mode == ForceMode.Acceleration) velocity += force * 0.02f;
-            else if (mode == ForceMode.Impulse) velocity += force / mass;
-            else velocity += force;
+            velocity += force * 0.02f;
         }
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
     }
 
     public abstract class Collider : Component
@@ -149,7 +144,6 @@ namespace UnityEngine
                 if (InMask(c, layerMask) && c.Distance(position) <= radius) found.Add(c);
             return found.ToArray();
         }
-        public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, DefaultRaycastLayers); }
 
         /// <summary>The nearest hit; a collider that holds the ray's origin is not hit.</summary>
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
@@ -179,10 +173,6 @@ namespace UnityEngine
         {
             RaycastHit hit;
             return Raycast(origin, direction, out hit, maxDistance, layerMask);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
-        {
-            return Raycast(origin, direction, maxDistance, DefaultRaycastLayers);
         }
     }
 }
