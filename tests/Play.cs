@@ -1,5 +1,4 @@
 // Test helpers: a fresh engine with the example's scenes, and the player's commands.
-using System.Collections.Generic;
 using CnControls;
 using UnityEngine;
 using UnityEngine.Purchasing;
