@@ -11,9 +11,13 @@ public class BGMusic : MonoBehaviour
 
     AudioSource source;
 
-    void Start()
+    void Awake()
     {
         source = GetComponent<AudioSource>();
+    }
+
+    void Start()
+    {
         source.loop = true;
         source.volume = highVolume;
         if (Settings.soundStatus)
@@ -24,11 +28,11 @@ public class BGMusic : MonoBehaviour
 
     public void StartSlowVol()
     {
-        GetComponent<AudioSource>().volume = slowVolume;
+        source.volume = slowVolume;
     }
 
     public void StartHighVol()
     {
-        GetComponent<AudioSource>().volume = highVolume;
+        source.volume = highVolume;
     }
 }

@@ -196,9 +196,10 @@ namespace UnityEngine
         public static void Frame(float seconds)
         {
             Time.BeginFrame(seconds);
-            foreach (MonoBehaviour mb in Behaviours())
+            List<MonoBehaviour> live = Behaviours();
+            foreach (MonoBehaviour mb in live)
                 if (!mb.started && !mb.destroyed && mb.isActiveAndEnabled) { mb.started = true; Send(mb, "Start", null); }
-            foreach (MonoBehaviour mb in Behaviours())
+            foreach (MonoBehaviour mb in live)
                 if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Send(mb, "Update", null);
             RunInvokes();
             RunCoroutines();
