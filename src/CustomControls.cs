@@ -561,7 +561,6 @@ public class CustomControls : MonoBehaviour
             playerAnim.SetBool("Hit", true);
 
             Invoke("resetHitAnim", 0.3f);
-            playerHealth -= damageValue;
             storedTotalHealth = playerHealth;
             healthSlider.value = playerHealth;
             damageFade.StartFadeOut();

@@ -59,7 +59,7 @@ public class DailyBonusManager : MonoBehaviour
     {
         long lastReward = (long)PlayerPrefs.GetInt("LastReward");
         System.DateTime currentDate = UnixTimeToDateTime(lastReward);
-        int leftTime = (System.DateTime.Now.Date - currentDate.Date).Days;
+        int leftTime = (System.DateTime.Now.Date - currentDate.ToLocalTime().Date).Days;
         return leftTime;
 
     }

@@ -151,9 +151,9 @@ public class Gameover : MonoBehaviour
                 FindObjectOfType<WeaponUpgrades>().RewardArrow();
             }
         }
-        // A reason of 0 or more routes the reward to this screen. Otherwise it goes to level
-        // completion, if the level is completed.
-        if (gameoverReason >= 0)
+        // A reason of 0 or more routes the reward to this screen, unless the level is completed:
+        // then it goes to level completion.
+        if (gameoverReason >= 0 && !LevelCompletion.isLevelCompleted)
         {
             Gameover component = FindObjectOfType<Gameover>();
             component.SetReward();

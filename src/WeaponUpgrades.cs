@@ -610,6 +610,8 @@ public class WeaponUpgrades : MonoBehaviour
 		selectedArrowImages [currentSelection].SetActive (false);
         confirmationPanel.SetActive(false);
 		UpdateEuippedStatus ();
+		UpdateSelectedBow ();
+		UpdatedSelectedArrows ();
 	}
 
 	public void SelectArrow (int arrowNo)

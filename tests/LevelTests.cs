@@ -124,7 +124,8 @@ public class LevelTests
         Play.Level();
         Play.Do("wait 14");
         int damage = Enemy(1).arrowPrefab.GetComponent<Arrow>().enemyArrowDamage;
-        Assert.Equal(Scenes.levelLives[0] - 2 * damage, Player.playerHealth);
+        Assert.Equal(Scenes.levelLives[0] - damage, Player.playerHealth);
+        Assert.False(CustomControls.isPlayerDead);
         Assert.Equal(Player.playerHealth, Play.Get<Slider>("HealthSlider").value);
         Assert.True(Play.Get<Image>("DamageFade").color.a > 0);
         Play.Do("wait 6");
@@ -196,7 +197,7 @@ public class LevelTests
         Assert.True(Play.Get<Animator>("Enemy1").GetInteger("MeleeAttack") > 0);
         int health = Player.playerHealth;
         Play.Do("Enemy1 activateKnifeCollider", "wait 0.1");
-        Assert.Equal(health - 2 * Enemy(1).knifeAtHand.GetComponent<KnifeDamage>().damage, Player.playerHealth);
+        Assert.Equal(health - Enemy(1).knifeAtHand.GetComponent<KnifeDamage>().damage, Player.playerHealth);
         Assert.False(Enemy(1).knifeAtHand.GetComponent<BoxCollider>().enabled);
     }
 
@@ -246,14 +247,16 @@ public class LevelTests
         Play.Level();
         Enemy(1).ApplyDamage(10, 0);
         Assert.False(Play.Shown("LevelCompletePanel"));
+        Player.totalArrows = 1;
+        DrawAndShoot();
         Enemy(2).ApplyDamage(10, 0);
         Assert.True(LevelCompletion.isLevelCompleted);
         Assert.True(Play.Shown("LevelCompletePanel"));
         Assert.True(PlayerAnim.GetBool("Victory"));
-        Assert.Equal("2", Play.Text("StarsText"));
-        Assert.Equal(2, PlayerPrefs.GetInt("PlayerStars"));
+        Assert.Equal("3", Play.Text("StarsText"));
+        Assert.Equal(3, PlayerPrefs.GetInt("PlayerStars"));
         Play.Do("GameplayManager ShowRewardAd");
-        Assert.Equal(4, PlayerPrefs.GetInt("PlayerStars"));
+        Assert.Equal(6, PlayerPrefs.GetInt("PlayerStars"));
         Assert.False(Play.Get<Button>("CompleteRewardButton").interactable);
     }
 
@@ -268,7 +271,7 @@ public class LevelTests
         Assert.Equal("3", Play.Text("StarsText"));
 
         LevelCompletion.totalArrowsHit = 1;
-        Player.ApplyDamage(3);
+        Player.ApplyDamage(5);
         completion.ActivateLevelCompletePanel();
         Assert.Equal("1", Play.Text("StarsText"));
         Assert.Equal(4, PlayerPrefs.GetInt("PlayerStars"));

@@ -265,6 +265,8 @@ public class MenuTests
         Assert.False(Play.Shown("ConfirmationPanel") || Play.Obj("BowSelected1").activeSelf);
         Assert.Equal(0, PlayerPrefs.GetInt("bowPurchaseStatus1"));
         Assert.Equal(5000, PlayerPrefs.GetInt("PlayerCurrency"));
+        Play.Do("GameManager SelectArrow 1", "GameManager CancelPurchase");
+        Assert.Equal(0, WeaponUpgrades.selectedBowNo + WeaponUpgrades.selectedArrowNo);
 
         Play.Do("GameManager SelectBow 0");
         Assert.True(Play.Shown("ShopMsgText") && Play.Text("ShopMsgText") == "已装备");
@@ -355,6 +357,32 @@ public class MenuTests
             PlayerPrefs.SetInt("DailyBonus", streakDay);
             PlayerPrefs.SetInt("LastReward", Now - daysPassed * 86400);
         });
+    }
+
+    [Theory]
+    [InlineData("Asia/Shanghai", 5)]
+    [InlineData("America/Los_Angeles", 20)]
+    public void M12_DailyStreakCountsTheLocalCalendar(string zone, int hour)
+    {
+        string tz = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", zone);
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            DateTime yesterday = DateTime.Now.Date.AddDays(-1).AddHours(hour);
+            Play.Scene(0, 0, () =>
+            {
+                PlayerPrefs.SetInt("DailyBonus", 3);
+                PlayerPrefs.SetInt("LastReward", (int)new DateTimeOffset(yesterday).ToUnixTimeSeconds());
+            });
+            Assert.Equal(4, PlayerPrefs.GetInt("DailyBonus"));
+            Assert.True(Play.Shown("DailyBonusPanel"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", tz);
+            TimeZoneInfo.ClearCachedData();
+        }
     }
 
     [Fact]
