@@ -52,7 +52,7 @@ public static class Program
                 Engine.Frame(FrameLength);
                 break;
             case "show":
-                Show();
+                if (words.Length > 1) Shown(words[1]); else Show();
                 return;
             default:
                 Send(words[0], words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null);
@@ -87,11 +87,22 @@ public static class Program
         yield return arg;
     }
 
-    /// <summary>The text of each active Text with its object's name, and the last frame's GUI labels.</summary>
+    /// <summary>The text of each active Text with its object's name, the value of each active Slider,
+    /// and the last frame's GUI labels.</summary>
     public static void Show()
     {
         foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
             if (t.text.Length > 0) Console.WriteLine(t.name + ": " + t.text);
+        foreach (Slider s in UnityEngine.Object.FindObjectsOfType<Slider>())
+            Console.WriteLine(s.name + ": " + s.value.ToString(CultureInfo.InvariantCulture));
         foreach (string label in Engine.guiLabels) Console.WriteLine("GUI: " + label);
+    }
+
+    /// <summary>Whether the object named NAME is shown (active in the hierarchy).</summary>
+    static void Shown(string name)
+    {
+        GameObject go = Engine.Find(name);
+        if (go == null) Console.WriteLine("No object named " + name);
+        else Console.WriteLine(name + ": " + (go.activeInHierarchy ? "shown" : "hidden"));
     }
 }

@@ -142,7 +142,6 @@ public static class Scenes
         menu.mediumOff = Obj("MediumOff", menu.MainmenuPanel.transform);
         menu.hardOn = Obj("HardOn", menu.MainmenuPanel.transform);
         menu.hardOff = Obj("HardOff", menu.MainmenuPanel.transform);
-        menu.bonus = Obj("BonusPanel", ui, false);
         menu.redgiftbox = Obj("RedGiftBox", menu.MainmenuPanel.transform);
         menu.bluegiftbox = Obj("BlueGiftBox", menu.MainmenuPanel.transform);
 
@@ -158,7 +157,7 @@ public static class Scenes
         Gameover gameover = gm.AddComponent<Gameover>();
         gameover.players = new CustomControls[0];
 
-        BuildDailyBonus(ui);
+        menu.bonus = BuildDailyBonus(ui);
         BuildEnergy(ui);
         Obj("InAppPurchase").AddComponent<InAppPurchaseScript>();
     }
@@ -203,17 +202,17 @@ public static class Scenes
         shop.selectLockImages = Many(Tiers, i => Obj("BowLock" + i, bows));
         shop.selectedImages = Many(Tiers, i => Obj("BowSelected" + i, bows, false));
         shop.bowPriceText = Many(Tiers, i => Txt("BowPrice" + i, bows));
-        shop.bowStarsText = Many(Tiers, i => Txt("BowStars" + i, bows));
+        shop.bowStarsText = Many(Tiers, i => Txt("BowStars" + i, shop.selectLockImages[i].transform));
         shop.arrowButtons = Many(Tiers, i => Btn("Arrow" + i, arrows).gameObject);
         shop.selectArrowLockImages = Many(Tiers, i => Obj("ArrowLock" + i, arrows));
         shop.selectedArrowImages = Many(Tiers, i => Obj("ArrowSelected" + i, arrows, false));
         shop.arrowPriceText = Many(Tiers, i => Txt("ArrowPrice" + i, arrows));
-        shop.arrowStarsText = Many(Tiers, i => Txt("ArrowStars" + i, arrows));
+        shop.arrowStarsText = Many(Tiers, i => Txt("ArrowStars" + i, shop.selectArrowLockImages[i].transform));
         shop.characterButtons = Many(Tiers, i => Btn("Character" + i, chars).gameObject);
         shop.selectCharacterLockImages = Many(Tiers, i => Obj("CharacterLock" + i, chars));
         shop.selectedCharacterImages = Many(Tiers, i => Obj("CharacterSelected" + i, chars, false));
         shop.characterPriceText = Many(Tiers, i => Txt("CharacterPrice" + i, chars));
-        shop.characterStarsText = Many(Tiers, i => Txt("CharacterStars" + i, chars));
+        shop.characterStarsText = Many(Tiers, i => Txt("CharacterStars" + i, shop.selectCharacterLockImages[i].transform));
         Transform archer = menu.upgradeArcher.transform;
         shop.playerBows = Many(Tiers, i => Obj("BowModel" + i, archer, false));
         shop.playerArrows = Many(Tiers, i => Obj("ArrowModel" + i, archer, false));
@@ -225,7 +224,7 @@ public static class Scenes
         shop.Arrowtimer = Obj("ArrowVideoTimer", panel, false);
     }
 
-    static void BuildDailyBonus(Transform ui)
+    static GameObject BuildDailyBonus(Transform ui)
     {
         DailyBonusManager manager = Obj("DailyBonus").AddComponent<DailyBonusManager>();
         manager.dailyBonusPanel = Obj("DailyBonusPanel", ui, false);
@@ -251,6 +250,7 @@ public static class Scenes
             item.disableColor = new Color(0.5f, 0.5f, 0.5f);
             return item;
         }).ToArray();
+        return manager.dailyBonusPanel;
     }
 
     static void BuildEnergy(Transform ui)
@@ -423,8 +423,8 @@ public static class Scenes
         controls.BodyMesh = Obj("BodyMesh", go.transform).transform;
         controls.BodyAmmunition = Obj("BodyAmmunition", go.transform).transform;
         controls.arrowsClipText = Txt("ArrowsText", hud);
-        controls.healthSlider = Sld("HealthSlider", hud);
-        controls.staminaSlider = Sld("StaminaSlider", hud);
+        controls.healthSlider = Sld("PlayerHealthSlider", hud);
+        controls.staminaSlider = Sld("PlayerStaminaSlider", hud);
         controls.arrowShoot = Clip("shoot");
         controls.bowStretch = Clip("stretch");
         controls.respawnClip = Clip("respawn");
@@ -501,7 +501,7 @@ public static class Scenes
         enemy.knifeAtHand = knife.transform;
         enemy.headCollider = head.transform;
         enemy.headHitImage = Img("HeadHitImage", healthCanvas.transform, false).transform;
-        enemy.healthSlider = Sld("HealthSlider", healthCanvas.transform);
+        enemy.healthSlider = Sld(name + "HealthSlider", healthCanvas.transform);
         enemy.arrowShoot = Clip("enemyShoot");
         enemy.Hit0 = Clip("hit0"); enemy.Hit1 = Clip("hit1"); enemy.Hit2 = Clip("hit2"); enemy.Hit3 = Clip("hit3");
         enemy.Death0 = Clip("death0"); enemy.Death1 = Clip("death1"); enemy.Death2 = Clip("death2"); enemy.Death3 = Clip("death3");

@@ -29,11 +29,13 @@ public class ExampleTests
         Assert.Contains("ArrowsText: " + (Scenes.levelArrows[0] - 1), shown);
         Assert.Contains("TimerText: 1:59", shown);
         Assert.Contains("GUI: ", shown);
+        Assert.Contains("PlayerHealthSlider: " + Scenes.levelLives[0], shown);
         Assert.Contains("isTutorialCompleted=1", File.ReadAllText(prefs));
 
-        shown = Run(prefs, "show\nGameManager YesFunction\nshow\n");
+        shown = Run(prefs, "show\nkey Escape\nshow ExitPanel\nGameManager YesFunction\nshow\n");
         File.Delete(prefs);
         Assert.Contains("CoinsText: 200", shown);
+        Assert.Contains("ExitPanel: shown", shown);
         Assert.Contains("Application.Quit", shown);
         Assert.Equal(shown.IndexOf("CoinsText"), shown.LastIndexOf("CoinsText"));
     }

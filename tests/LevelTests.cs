@@ -32,7 +32,7 @@ public class LevelTests
         Assert.Equal("2", Play.Text("EnemiesCountText"));
         Assert.Same(Player.transform, Play.Get<FieldOfView>("Enemy1").playerTarget);
         Assert.Equal("" + Scenes.levelArrows[7], Play.Text("ArrowsText"));
-        Slider health = Play.Get<Slider>("HealthSlider"), stamina = Play.Get<Slider>("StaminaSlider");
+        Slider health = Play.Get<Slider>("PlayerHealthSlider"), stamina = Play.Get<Slider>("PlayerStaminaSlider");
         Assert.Equal(Scenes.levelLives[7], health.maxValue);
         Assert.Equal(Scenes.levelLives[7], health.value);
         Assert.Equal(200, stamina.value);
@@ -126,7 +126,7 @@ public class LevelTests
         int damage = Enemy(1).arrowPrefab.GetComponent<Arrow>().enemyArrowDamage;
         Assert.Equal(Scenes.levelLives[0] - damage, Player.playerHealth);
         Assert.False(CustomControls.isPlayerDead);
-        Assert.Equal(Player.playerHealth, Play.Get<Slider>("HealthSlider").value);
+        Assert.Equal(Player.playerHealth, Play.Get<Slider>("PlayerHealthSlider").value);
         Assert.True(Play.Get<Image>("DamageFade").color.a > 0);
         Play.Do("wait 6");
         Assert.True(CustomControls.isPlayerDead);
@@ -149,7 +149,7 @@ public class LevelTests
         Player.ApplyStaminaDamage(80);
         Assert.Equal(0, Gameover.gameoverReason);
         Assert.True(CustomControls.isPlayerDead);
-        Assert.Equal(0, Play.Get<Slider>("HealthSlider").value);
+        Assert.Equal(0, Play.Get<Slider>("PlayerHealthSlider").value);
     }
 
     [Fact]

@@ -57,7 +57,7 @@ public class MenuTests
         Play.Do("wait 1.1");
         Assert.Equal(2, Engine.loadedScene);
         Assert.Equal("" + Scenes.levelArrows[21], Play.Text("ArrowsText"));
-        Assert.Equal(Scenes.levelLives[21], Play.Get<Slider>("HealthSlider").maxValue);
+        Assert.Equal(Scenes.levelLives[21], Play.Get<Slider>("PlayerHealthSlider").maxValue);
         Assert.StartsWith((Scenes.levelMinutes[21] - 1) + ":", Play.Text("TimerText"));
 
         Play.Scene(0);
@@ -140,8 +140,8 @@ public class MenuTests
         Assert.True(Play.Shown("ExitPanel") && !Play.Shown("MainmenuPanel"));
         Play.Do("GameManager feedback");
         Assert.True(Play.Shown("FeedbackPanel"));
-        Play.Do("GameManager OpenPanel BonusPanel", "GameManager Backrrward");
-        Assert.True(!Play.Shown("BonusPanel") && Play.Shown("MainmenuPanel"));
+        Play.Do("GameManager OpenPanel DailyBonusPanel", "GameManager Backrrward");
+        Assert.True(!Play.Shown("DailyBonusPanel") && Play.Shown("MainmenuPanel"));
         Play.Obj("MainArcher").SetActive(false);
         Play.Do("GameManager MainarcherEnable");
         Assert.True(Play.Shown("MainArcher"));
@@ -213,6 +213,10 @@ public class MenuTests
         Assert.Equal(1, PlayerPrefs.GetInt("EuippedArrowNo0"));
         Assert.True(Play.Shown("BowModel0") || !Play.Shown("UpgradeArcher"));
         Assert.True(Play.Obj("BowModel0").activeSelf);
+        Play.Do("GameManager ShopButton", "GameManager BowsPanel");
+        Assert.True(Play.Obj("BowStars4").activeInHierarchy);
+        Play.Do("GameManager VideoGetStars");
+        Assert.False(Play.Obj("BowStars4").activeInHierarchy);
     }
 
     [Fact]
