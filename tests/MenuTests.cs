@@ -354,12 +354,14 @@ public class MenuTests
 
     static int Now { get { return (int)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds; } }
 
-    static void DayLater(int streakDay, int daysPassed)
+    static void DayLater(int streakDay, int daysPassed) { ClaimedAt(streakDay, Now - daysPassed * 86400); }
+
+    static void ClaimedAt(int streakDay, int lastReward)
     {
         Play.Scene(0, 0, () =>
         {
             PlayerPrefs.SetInt("DailyBonus", streakDay);
-            PlayerPrefs.SetInt("LastReward", Now - daysPassed * 86400);
+            PlayerPrefs.SetInt("LastReward", lastReward);
         });
     }
 
@@ -374,11 +376,7 @@ public class MenuTests
         try
         {
             DateTime yesterday = DateTime.Now.Date.AddDays(-1).AddHours(hour);
-            Play.Scene(0, 0, () =>
-            {
-                PlayerPrefs.SetInt("DailyBonus", 3);
-                PlayerPrefs.SetInt("LastReward", (int)new DateTimeOffset(yesterday).ToUnixTimeSeconds());
-            });
+            ClaimedAt(3, (int)new DateTimeOffset(yesterday).ToUnixTimeSeconds());
             Assert.Equal(4, PlayerPrefs.GetInt("DailyBonus"));
             Assert.True(Play.Shown("DailyBonusPanel"));
         }
