@@ -442,7 +442,7 @@ public class CustomControls : MonoBehaviour
             arrowsClipText.text = string.Empty + totalArrows;
             arrowsClipText.color = Color.red;
         }
-        else if (totalArrows > 5 && totalArrows < totalArrows / 2)
+        else if (totalArrows > 5 && totalArrows < arrowsCount[Mainmenu.selectedLevel] / 2)
         {
             arrowsClipText.color = Color.yellow;
         }
@@ -679,7 +679,7 @@ public class CustomControls : MonoBehaviour
             arrowsClipText.text = string.Empty + totalArrows;
             arrowsClipText.color = Color.red;
         }
-        else if (totalArrows > 5 && totalArrows < totalArrows / 2)
+        else if (totalArrows > 5 && totalArrows < arrowsCount[Mainmenu.selectedLevel] / 2)
         {
             arrowsClipText.color = Color.yellow;
         }

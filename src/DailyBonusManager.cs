@@ -8,6 +8,7 @@ public class DailyBonusManager : MonoBehaviour
     public GameObject dailyBonusPanel;
     public DailyBonusItem[] dailyBonusItems;
     public DailyBonusItem selectedBonus;
+    int streakDay;
 
     private void Start()
     {
@@ -18,7 +19,7 @@ public class DailyBonusManager : MonoBehaviour
 
         // Counts calendar days since the last claim. 0 means already claimed today; 1 advances the
         // streak, wrapping 10 to 1; more than 1 restarts at day 1. With no saved claim, LastReward
-        // reads 0, the 1970 epoch, so the streak restarts.
+        // reads 0, the 1970 epoch, so the streak restarts. The day is saved only when it is claimed.
         int lastDay = CheckDayPassed();
 
         print("两次签到的间隔时间: " + lastDay);
@@ -34,24 +35,27 @@ public class DailyBonusManager : MonoBehaviour
             if (index > 10)
                 index = 1;
 
-            PlayerPrefs.SetInt("DailyBonus", index);
+            streakDay = index;
         }
         else if (lastDay > 1)
         {
-            PlayerPrefs.SetInt("DailyBonus", 1);
+            streakDay = 1;
         }
 
-        int _reward = PlayerPrefs.GetInt("DailyBonus");
+        int _reward = streakDay;
         // The streak day is 1-based and the item array 0-based. Items before it show as awarded.
         RewardDailyBonus(_reward - 1);
     }
 
     private void Update()
     {
+#if UNITY_EDITOR
+        // A developer's key: D wipes all saved prefs, in the editor only.
         if (Input.GetKeyDown(KeyCode.D))
         {
             PlayerPrefs.DeleteAll();
         }
+#endif
     }
 
 
@@ -92,6 +96,7 @@ public class DailyBonusManager : MonoBehaviour
     public void Claim()
     {
         selectedBonus.Claim();
+        PlayerPrefs.SetInt("DailyBonus", streakDay);
         // Stored in an int as whole seconds since 1970 UTC.
         int rewardDate = DateTimeToUnixTime(System.DateTime.Now);
         PlayerPrefs.SetInt("LastReward", rewardDate);

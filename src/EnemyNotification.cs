@@ -20,9 +20,8 @@ public class EnemyNotification : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        // lastAddedEnemy only stops the most recent enemy being added twice in a row; others can
-        // still repeat.
-        if(other.tag.Equals("Enemy") && !lastAddedEnemy.Equals(other.name) && !other.name.Equals(myName))
+        // A name already in the list is not added again.
+        if(other.tag.Equals("Enemy") && !lastAddedEnemy.Equals(other.name) && !other.name.Equals(myName) && !enemyFriends.Exists(f => f.name.Equals(other.name)))
         {
             lastAddedEnemy = other.name;
             enemyFriends.Add(other.transform);
@@ -35,8 +34,8 @@ public class EnemyNotification : MonoBehaviour
         {
             if (other.name.Equals(enemyFriends[i].name))
             {
-                // Removing while moving forward skips the element that shifts into index i.
-                enemyFriends.RemoveAt(i);
+                // Steps back so the element that shifts into index i is checked too.
+                enemyFriends.RemoveAt(i--);
             }
             if (other.name.Equals(lastAddedEnemy))
             {

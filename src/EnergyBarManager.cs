@@ -54,9 +54,9 @@ public class EnergyBarManager : MonoBehaviour
 
     private void SetBarState(int amount)
     {
-        // Amounts over maxBars leave every bar empty, since the reset has already run.
+        // Amounts over maxBars show a full bar.
         if (amount > maxBars) {
-            return;
+            amount = maxBars;
         }
         barsAmount = amount;
         for (int i = 0; i < barsAmount; i++)

@@ -235,6 +235,8 @@ public class EnergyRefiller : MonoBehaviour
                 // 70.
                 int remainingSeconds = (int)(timePassed - (barsRefilled * timeToRefill));     //Seconds remaining to refill 1 more bar(without MaxBars check)
                 float timerTime = timeToRefill - remainingSeconds;
+                // GainEnergy stamped now; the seconds already spent on the next bar are kept.
+                PlayerPrefs.SetInt("EnergyTimer", (int)(unixTimestampCurrent - remainingSeconds));
                 
                 //Coroutine to refill additional bar
                 StartTimer(timerTime);

@@ -139,6 +139,12 @@ public class FieldOfView : MonoBehaviour {
                 playerTarget = null;//Don't lock onto him 
                 isHittedBefore = false;
                 controllerComponent.DeActivateHealthCanvas();
+                // As when the player leaves the radius, the widened view is set back after alertTime.
+                if (alertRoutine != null)
+                {
+                    StopCoroutine(alertRoutine);
+                }
+                alertRoutine = StartCoroutine(AlertCoroutine(alertTime));
 
                 if(isLastPosOn)
                 controllerComponent.islastPosActivated = true;                  //Last pos (Search or not?    /settigns)
@@ -151,6 +157,11 @@ public class FieldOfView : MonoBehaviour {
                 playerTarget = null;//Don't lock onto him 
                 isHittedBefore = false;
                 controllerComponent.DeActivateHealthCanvas();
+                if (alertRoutine != null)
+                {
+                    StopCoroutine(alertRoutine);
+                }
+                alertRoutine = StartCoroutine(AlertCoroutine(alertTime));
 
                 controllerComponent.stopPlayerControls();
             }

@@ -50,15 +50,15 @@ public class Timer : MonoBehaviour
 
     public void CountDown()
     {
-		// When controller is true, one minute is taken and setSec reloads to 60; otherwise setSec
-		// ticks down until it reaches 0.
+		// When controller is true, one minute is taken and setSec reloads to 59; otherwise setSec
+		// ticks down, and reaching 0 takes the next minute on the next tick, so a minute is 60 ticks.
 		if(controller == true)
 		{
 			if(totalMint[currentIndex] > 0)
 			{
 				totalMint[currentIndex] --;
 				controller = false;
-				setSec = 60;
+				setSec = 59;
 			}
 			else
 			{
@@ -82,7 +82,7 @@ public class Timer : MonoBehaviour
 			{
 				setSec --;
 			}
-			else
+			if(setSec == 0)
 			{
 				controller = true;
 			}
@@ -102,7 +102,7 @@ public class Timer : MonoBehaviour
        if(totalMint[currentIndex]>=0)
        { if(setSec>= 10)
              timerText.text = totalMint[currentIndex]+":"+setSec;
-         else if(setSec>0)
+         else if(!isTimeEnded)
             timerText.text = totalMint[currentIndex]+":"+"0"+setSec;   
 	 }   
 

@@ -118,8 +118,8 @@ public class Tutorial : MonoBehaviour
 
     private void Update()
     {
-        // Runs every frame while Tut is 2, queuing a new fifth step each frame until hide runs.
-        if (PlayerPrefs.GetInt("Tut") == 2)
+        // While Tut is 2, queues the fifth step once; hide sets Tut to 3.
+        if (PlayerPrefs.GetInt("Tut") == 2 && !IsInvoking("ActivateFifthStep") && !IsInvoking("hide"))
             Invoke("ActivateFifthStep", 0.5f);
     }
 

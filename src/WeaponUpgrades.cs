@@ -26,6 +26,8 @@ public class WeaponUpgrades : MonoBehaviour
 	private string seletedWeapon;
 	private bool anyCharacterPurchased, anyArrowPurchased, anyBowPurchased;
 	private bool purchaseStatus;
+	// Set when a video offers tier 8, so only that confirm is free.
+	private bool rewardSelection;
 
     /*
      * Data used to CompareTo and alot appropriate number of stars for upgradation requirements.
@@ -128,10 +130,12 @@ public class WeaponUpgrades : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		// Pressing D wipes all saved prefs, including coins, stars and owned items.
+#if UNITY_EDITOR
+		// In the editor only, pressing D wipes all saved prefs, including coins, stars and owned items.
 		if (Input.GetKeyDown (KeyCode.D)) {
 			PlayerPrefs.DeleteAll ();
 		}
+#endif
 		// Refreshed every frame from PlayerPrefs, so the display follows any write without a
 		// direct update.
 		playerCurrencyText.text = ""+PlayerPrefs.GetInt("PlayerCurrency");
@@ -425,6 +429,7 @@ public class WeaponUpgrades : MonoBehaviour
 		// and nothing changes.
 		if (PlayerPrefs.GetInt ("EuippedBowNo" + bowNo) == 0) {
 			currentSelection = bowNo;
+			rewardSelection = false;
 			// Item 0 is never bought, even when its purchase flag reads 0; it goes to the equip
 			// path instead.
 			if (( PlayerPrefs.GetInt ("bowPurchaseStatus" + currentSelection) == 0) && (bowNo > 0)) {
@@ -499,6 +504,7 @@ public class WeaponUpgrades : MonoBehaviour
 		int bowNo = 8;
 		if (PlayerPrefs.GetInt ("EuippedBowNo" + bowNo) == 0) {
 			currentSelection = bowNo;
+			rewardSelection = true;
 			if (( PlayerPrefs.GetInt ("bowPurchaseStatus" + currentSelection) == 0) && (bowNo > 0)) {
 				for (int i = 0; i < selectLockImages.Count; i++) {
 					if (currentSelection == i) {
@@ -519,6 +525,7 @@ public class WeaponUpgrades : MonoBehaviour
 		int arrowNo = 8;
 		if (PlayerPrefs.GetInt ("EuippedArrowNo" + arrowNo) == 0) {
 			currentSelection = arrowNo;
+			rewardSelection = true;
 			if (( PlayerPrefs.GetInt ("arrowPurchaseStatus" + currentSelection) == 0) && (arrowNo > 0)) {
 				for (int i = 0; i < selectArrowLockImages.Count; i++) {
 					if (currentSelection == i) {
@@ -541,9 +548,9 @@ public class WeaponUpgrades : MonoBehaviour
 	public void PurchaseSelection()
 	{
 		if (seletedWeapon.Equals ("bows")) {
-			// Tier 8 is the reward tier: it is marked owned without charging coins, whether it
-			// came from a video or from a tap.
-			if (currentSelection == 8) {
+			// Tier 8 is the reward tier: it is marked owned without charging coins when it came
+			// from a video; a tap pays its price below.
+			if (currentSelection == 8 && rewardSelection) {
 				PlayerPrefs.SetInt ("bowPurchaseStatus" + currentSelection, 1);
 				bowPriceText [selectedBowNo].text = "装备";
 				selectedImages [currentSelection].SetActive (false);
@@ -562,7 +569,7 @@ public class WeaponUpgrades : MonoBehaviour
 				}
 			}
 		} else if (seletedWeapon.Equals ("arrows")) {
-			if (currentSelection == 8) {
+			if (currentSelection == 8 && rewardSelection) {
 				PlayerPrefs.SetInt ("arrowPurchaseStatus" + currentSelection, 1);
 				arrowPriceText [selectedArrowNo].text = "装备";
 				selectedArrowImages [currentSelection].SetActive (false);
@@ -619,6 +626,7 @@ public class WeaponUpgrades : MonoBehaviour
 		// Same flow as SelectBow, using the arrow tables and keys.
 		if (PlayerPrefs.GetInt ("EuippedArrowNo" + arrowNo) == 0) {
 			currentSelection = arrowNo;
+			rewardSelection = false;
 			if (( PlayerPrefs.GetInt ("arrowPurchaseStatus" + currentSelection) == 0) && (arrowNo > 0)) {
 				if (totalCoins >= arrowPrices[arrowNo]) {
 					for (int i = 0; i < selectArrowLockImages.Count; i++) {
@@ -945,8 +953,13 @@ public class WeaponUpgrades : MonoBehaviour
 		// Clears the highlight left by a pending purchase that was never confirmed.
 		if (purchaseStatus) {
 			purchaseStatus = false;
-			selectedArrowImages [currentSelection].SetActive (false);
-			selectedImages [currentSelection].SetActive (false);
+			if (seletedWeapon.Equals ("arrows")) {
+				selectedArrowImages [currentSelection].SetActive (false);
+			} else if (seletedWeapon.Equals ("bows")) {
+				selectedImages [currentSelection].SetActive (false);
+			} else {
+				selectedCharacterImages [currentSelection].SetActive (false);
+			}
 		}
 		confirmationPanel.SetActive (false);
 	}
@@ -1108,7 +1121,7 @@ public class WeaponUpgrades : MonoBehaviour
 			PlayerPrefs.SetInt ("characterPurchaseStatus" + 0, 1);
 			characterPriceText [0].text = "装备";
 			characterPriceText [0].color = Color.white;
-			selectedImages [0].SetActive(true);
+			selectedCharacterImages [0].SetActive(true);
 			PlayerPrefs.SetInt ("EuippedCharacterNo0", 1);
 		}
     }
@@ -1146,6 +1159,11 @@ public class WeaponUpgrades : MonoBehaviour
             PlayerPrefs.SetInt("EuippedBowNo" + i, 0);
             PlayerPrefs.SetInt("EuippedArrowNo" + i, 0);
             }
+        for (int i = 1; i < characterButtons.Count; i++)
+        {
+            PlayerPrefs.SetInt("characterPurchaseStatus" + i, 0);
+            PlayerPrefs.SetInt("EuippedCharacterNo" + i, 0);
+        }
 
         // Rebuilds the UI from the cleared flags and gives back the starter items.
         ResetUpgrdes ();

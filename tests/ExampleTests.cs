@@ -27,7 +27,7 @@ public class ExampleTests
         File.WriteAllText(prefs, "isTutorialCompleted=1\n");
         string shown = Run(prefs, "GameManager Givetowhundred\nGameManager SelectLevel 0\nwait 2\npress Fire\nwait 0.2\nPlayer TakeOutArrow\nrelease Fire\nPlayer ShootArrow\nshow\n");
         Assert.Contains("ArrowsText: " + (Scenes.levelArrows[0] - 1), shown);
-        Assert.Contains("TimerText: 1:59", shown);
+        Assert.Contains("TimerText: 1:58", shown);
         Assert.Contains("GUI: ", shown);
         Assert.Contains("PlayerHealthSlider: " + Scenes.levelLives[0], shown);
         Assert.Contains("isTutorialCompleted=1", File.ReadAllText(prefs));

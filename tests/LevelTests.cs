@@ -16,6 +16,14 @@ public class LevelTests
     static void Draw() { Play.Do("press Fire", "wait 0.1", "Player TakeOutArrow", "release Fire"); }
     static void DrawAndShoot() { Draw(); Play.Do("Player ShootArrow"); }
     static void Hide(params string[] names) { foreach (string n in names) Play.Obj(n).SetActive(false); }
+    static GameObject EnemyNamed(string name, Vector3 at)
+    {
+        GameObject go = new GameObject(name);
+        go.tag = "Enemy";
+        go.AddComponent<BoxCollider>();
+        go.transform.position = at;
+        return go;
+    }
 
     [Fact]
     public void L1_PlayerStartsWithTheLevelsDataAndTheShopsBowAndArrow()
@@ -181,6 +189,11 @@ public class LevelTests
         Assert.Equal(new Vector3(-5, 0, 3), Enemy(1).FOV_Component.lastKnowPosition);
         Assert.Equal(new Vector3(-5, 0, 3), Play.Get<UnityEngine.AI.NavMeshAgent>("Enemy1").destination);
         Assert.False(Play.Obj("Enemy1").transform.Find("HealthCanvas").gameObject.activeSelf);
+
+        // Out of the alert radius: the view widened at the lock-on is set back after alertTime.
+        Player.transform.position = new Vector3(-5, 0, -200);
+        Play.Do("wait 10.5");
+        Assert.Equal(Enemy(1).FOV_Component.defaultViewAngle, Enemy(1).FOV_Component.viewAngle);
     }
 
     [Fact]
@@ -326,7 +339,7 @@ public class LevelTests
         Assert.Equal(1, Time.timeScale);
         Assert.Equal("获得时间奖励", Play.Text("RewardedMsgText"));
         Play.Do("wait 1.1");
-        Assert.Equal("0:60", Play.Text("TimerText"));
+        Assert.Equal("0:59", Play.Text("TimerText"));
     }
 
     [Fact]
@@ -346,15 +359,20 @@ public class LevelTests
     {
         Play.Level();
         Hide("Enemy1", "Enemy2");
-        Play.Do("wait 1.1");
-        Assert.Equal("1:60", Play.Text("TimerText"));
-        Play.Do("wait 56");
-        Assert.Matches("^1:0[0-9]$", Play.Text("TimerText"));
-        Assert.Equal(Color.yellow, Play.Get<Text>("TimerText").color);
-        Play.Do("wait 36");
-        Assert.Equal(Color.red, Play.Get<Text>("TimerText").color);
-        Play.Do("wait 36");
-        Assert.Equal("时间到了", Play.Text("TimerText"));
+        // Each text in the order it is shown, with its colour: 1:59 to 0:00, one a second.
+        var shown = new System.Collections.Generic.List<string>();
+        var colours = new System.Collections.Generic.Dictionary<string, Color>();
+        Play.Do("wait 1.5");
+        for (int i = 0; i < 1300 && !colours.ContainsKey("时间到了"); i++, Play.Do("wait 0.1"))
+        {
+            if (!colours.ContainsKey(Play.Text("TimerText"))) shown.Add(Play.Text("TimerText"));
+            colours[Play.Text("TimerText")] = Play.Get<Text>("TimerText").color;
+        }
+        string[] expected = new[] { 1, 0 }.SelectMany(m => Enumerable.Range(0, 60).Select(s => m + ":" + (59 - s).ToString("00"))).ToArray();
+        Assert.Equal(expected.Concat(new[] { "时间到了" }), shown);
+        Assert.Equal(Color.yellow, colours["0:59"]);
+        Assert.Equal(Color.yellow, colours["0:29"]);
+        Assert.Equal(Color.red, colours["0:28"]);
         Assert.Equal(2, Gameover.gameoverReason);
         Play.Do("wait 1.1");
         Assert.True(Play.Shown("GameoverPanel"));
@@ -418,6 +436,15 @@ public class LevelTests
         Play.Do("wait 0.3");
         Assert.Same(Player.transform, Enemy(2).FOV_Component.playerTarget);
 
+        // Another enemy comes and goes, then a second one named Enemy2: still one Enemy2, and
+        // none once that name leaves.
+        GameObject other = EnemyNamed("Enemy3", Enemy(1).transform.position), twin = EnemyNamed("Enemy2", new Vector3(40, 0, 40));
+        Play.Do("wait 0.1");
+        other.transform.position = new Vector3(40, 0, 40);
+        Play.Do("wait 0.1");
+        twin.transform.position = Enemy(1).transform.position;
+        Play.Do("wait 0.1");
+        Assert.Equal(new[] { Enemy(2).transform }, Play.Get<EnemyNotification>("Enemy1").enemyFriends);
         Enemy(2).transform.position = new Vector3(40, 0, 40);
         Play.Do("wait 0.1");
         Assert.Empty(Play.Get<EnemyNotification>("Enemy1").enemyFriends);

@@ -250,10 +250,14 @@ public class MenuTests
         Play.Do("GameManager BowsPanel", "GameManager SelectBow 8");
         Assert.True(Play.Shown("NotEnoughCoinsBox"));
         Assert.False(Play.Shown("ConfirmationPanel"));
+        PlayerPrefs.SetInt("PlayerCurrency", 17000 - 500);
+        Play.Do("GameManager GrantCoins", "GameManager BowsPanel", "GameManager SelectBow 8", "GameManager PurchaseSelection", "GameManager acceptCurrentBow");
+        Assert.Equal(1, PlayerPrefs.GetInt("bowPurchaseStatus8"));
+        Assert.Equal(0, PlayerPrefs.GetInt("PlayerCurrency"));
 
         Play.Do("GameManager BacktoPreviousPanel", "GameManager SelectLevel 0", "wait 0.1");
         CustomControls player = Play.Get<CustomControls>("Player");
-        Assert.Equal(1700f, player.throwForce);
+        Assert.Equal(2300f, player.throwForce);
         Assert.Same(player.arrowsTPrefab[3], player.arrowPrefab);
     }
 
@@ -321,6 +325,8 @@ public class MenuTests
         Play.Do("GameManager GrantStars", "GameManager GrantCoins");
         Assert.Equal(50, PlayerPrefs.GetInt("PlayerStars"));
         Assert.Equal(500, PlayerPrefs.GetInt("PlayerCurrency"));
+        Play.Do("key D");
+        Assert.Equal(500, PlayerPrefs.GetInt("PlayerCurrency"));
         Assert.Equal("50", Play.Text("ShopStarsText"));
         Assert.False(Play.Shown("BowLock6"));
         Assert.True(Play.Shown("BowLock7"));
@@ -328,7 +334,12 @@ public class MenuTests
         PlayerPrefs.SetInt("bowPurchaseStatus3", 1);
         PlayerPrefs.SetInt("EuippedBowNo3", 1);
         PlayerPrefs.SetInt("EuippedBowNo0", 0);
+        PlayerPrefs.SetInt("characterPurchaseStatus1", 1);
+        PlayerPrefs.SetInt("EuippedCharacterNo1", 1);
+        PlayerPrefs.SetInt("EuippedCharacterNo0", 0);
         Play.Do("GameManager ResetEveryUpgrade");
+        Assert.Equal(0, PlayerPrefs.GetInt("characterPurchaseStatus1") + PlayerPrefs.GetInt("EuippedCharacterNo1"));
+        Assert.Equal(1, PlayerPrefs.GetInt("EuippedCharacterNo0"));
         Assert.Equal(0, PlayerPrefs.GetInt("PlayerStars") + PlayerPrefs.GetInt("PlayerCurrency"));
         Assert.Equal(0, PlayerPrefs.GetInt("bowPurchaseStatus3") + PlayerPrefs.GetInt("EuippedBowNo3"));
         Assert.Equal(1, PlayerPrefs.GetInt("EuippedBowNo0"));
@@ -377,7 +388,7 @@ public class MenuTests
         {
             DateTime yesterday = DateTime.Now.Date.AddDays(-1).AddHours(hour);
             ClaimedAt(3, (int)new DateTimeOffset(yesterday).ToUnixTimeSeconds());
-            Assert.Equal(4, PlayerPrefs.GetInt("DailyBonus"));
+            Assert.Equal(DailyBonusItem.State.Selected, Play.Get<DailyBonusItem>("Day4").state);
             Assert.True(Play.Shown("DailyBonusPanel"));
         }
         finally
@@ -391,12 +402,14 @@ public class MenuTests
     public void M12_DailyStreakCountsCalendarDays()
     {
         DayLater(3, 1);
-        Assert.Equal(4, PlayerPrefs.GetInt("DailyBonus"));
+        Engine.LoadScene(0);
+        Engine.Frame(Program.FrameLength);
         Assert.Equal(DailyBonusItem.State.Awarded, Play.Get<DailyBonusItem>("Day3").state);
         Assert.Equal(DailyBonusItem.State.Selected, Play.Get<DailyBonusItem>("Day4").state);
         Assert.Equal(DailyBonusItem.State.Unselected, Play.Get<DailyBonusItem>("Day5").state);
         Play.Do("DailyBonus Claim");
         Assert.Equal(300, PlayerPrefs.GetInt("PlayerCurrency"));
+        Assert.Equal(4, PlayerPrefs.GetInt("DailyBonus"));
 
         DayLater(2, 1);
         Play.Do("DailyBonus Claim");
@@ -406,10 +419,10 @@ public class MenuTests
         Assert.Equal(1, PlayerPrefs.GetInt("EuippedBowNo1"));
 
         DayLater(5, 3);
-        Assert.Equal(1, PlayerPrefs.GetInt("DailyBonus"));
-        DayLater(10, 1);
-        Assert.Equal(1, PlayerPrefs.GetInt("DailyBonus"));
         Assert.Equal(DailyBonusItem.State.Selected, Play.Get<DailyBonusItem>("Day1").state);
+        DayLater(10, 1);
+        Play.Do("DailyBonus Claim");
+        Assert.Equal(1, PlayerPrefs.GetInt("DailyBonus"));
 
         DayLater(6, 0);
         Assert.Equal(6, PlayerPrefs.GetInt("DailyBonus"));

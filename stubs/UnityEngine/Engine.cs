@@ -221,6 +221,10 @@ namespace UnityEngine
         {
             invokes.RemoveAll(i => i.target == (Object)mb && i.method == method);
         }
+        internal static bool IsInvoking(MonoBehaviour mb, string method)
+        {
+            return invokes.Exists(i => i.target == (Object)mb && i.method == method);
+        }
 
         static void RunInvokes()
         {
