@@ -365,8 +365,9 @@ public class LevelTests
         Play.Do("wait 1.5");
         for (int i = 0; i < 1300 && !colours.ContainsKey("时间到了"); i++, Play.Do("wait 0.1"))
         {
-            if (!colours.ContainsKey(Play.Text("TimerText"))) shown.Add(Play.Text("TimerText"));
-            colours[Play.Text("TimerText")] = Play.Get<Text>("TimerText").color;
+            string text = Play.Text("TimerText");
+            if (!colours.ContainsKey(text)) shown.Add(text);
+            colours[text] = Play.Get<Text>("TimerText").color;
         }
         string[] expected = new[] { 1, 0 }.SelectMany(m => Enumerable.Range(0, 60).Select(s => m + ":" + (59 - s).ToString("00"))).ToArray();
         Assert.Equal(expected.Concat(new[] { "时间到了" }), shown);
