@@ -412,10 +412,10 @@ public class CustomControls : MonoBehaviour
             
             handArrows[WeaponUpgrades.selectedArrowNo].SetActive(false);
             // The arrow spawns one unit ahead of shootPos along its facing.
-            GameObject arrow = (GameObject)Instantiate(arrowPrefab,shootPos.gameObject.transform.TransformPoint(Vector3.forward),shootPos.gameObject.transform.rotation);
+            GameObject arrow = Instantiate(arrowPrefab,shootPos.TransformPoint(Vector3.forward),shootPos.rotation);
 
-            arrow.transform.position = shootPos.gameObject.transform.TransformPoint(Vector3.forward);
-            arrow.transform.rotation = shootPos.gameObject.transform.rotation;
+            arrow.transform.position = shootPos.TransformPoint(Vector3.forward);
+            arrow.transform.rotation = shootPos.rotation;
 
             // ForceMode.Acceleration ignores the arrow's mass, so throwForce alone, taken from the
             // bow type, sets the launch for every arrow prefab.

@@ -106,9 +106,9 @@ public class EnemyController : MonoBehaviour
     public Slider healthSlider;          // Slider above enemies head
 
     private float Xangle;
-	private Quaternion qat;
-	private Vector3 la;
-	private Vector3 vak;
+	private Quaternion spineRotation;
+	private Vector3 lockPos;
+	private Vector3 turnPos;
 	private Vector3 look;
     private Quaternion q;
 
@@ -133,8 +133,8 @@ public class EnemyController : MonoBehaviour
     public AudioClip Death2;
     public AudioClip Death3;
 
-    int randya;
-    float tempRandya;
+    int idleTarget;
+    float idleBlend;
 
     WaitForSeconds smallWait = new WaitForSeconds(0.04f);
 
@@ -178,9 +178,9 @@ public class EnemyController : MonoBehaviour
         anim.SetBool("IsIdle", true);
 
         // The upper bound is exclusive for ints, so the idle blend value is 0 to 5.
-        randya = Random.Range(0, 6);
-        tempRandya = randya;
-        anim.SetFloat("IdleState", tempRandya);
+        idleTarget = Random.Range(0, 6);
+        idleBlend = idleTarget;
+        anim.SetFloat("IdleState", idleBlend);
 
         deathSoundNo = Random.Range(0, 3);
         hitSoundNo = Random.Range(0, 3);
@@ -288,7 +288,7 @@ public class EnemyController : MonoBehaviour
     /// </summary>
     public void IdleEvent()
     {
-        randya = Random.Range(0, 6);
+        idleTarget = Random.Range(0, 6);
     }
 
     void Update()
@@ -309,8 +309,8 @@ public class EnemyController : MonoBehaviour
        
         // ******************************************
         
-        tempRandya = Mathf.Lerp(tempRandya, randya, 2.0f * Time.deltaTime);
-        anim.SetFloat("IdleState", tempRandya);
+        idleBlend = Mathf.Lerp(idleBlend, idleTarget, 2.0f * Time.deltaTime);
+        anim.SetFloat("IdleState", idleBlend);
 
         // No target and no last position to search means going idle. An enemy that cannot move
         // keeps its current state.
@@ -334,16 +334,16 @@ public class EnemyController : MonoBehaviour
         // pitch is worked out here but only applied in the shooting branch.
         if (FOV_Component.playerInSight && !isDead && FOV_Component.playerTarget != null)
         {
-            la = new Vector3(FOV_Component.playerTarget.position.x, transform.position.y, FOV_Component.playerTarget.position.z);
-            vak = Vector3.Lerp(transform.position, la, 0.1f * Time.deltaTime);
-            transform.LookAt(vak);
+            lockPos = new Vector3(FOV_Component.playerTarget.position.x, transform.position.y, FOV_Component.playerTarget.position.z);
+            turnPos = Vector3.Lerp(transform.position, lockPos, 0.1f * Time.deltaTime);
+            transform.LookAt(turnPos);
             look = FOV_Component.playerTarget.position - mySpine.position;
             q = Quaternion.LookRotation(look);
             // The pitch is clamped to [-MinclampLimit, MaxclampLimit]. ClampAngle may also switch
             // the animator into shooting mode as a side effect.
             Xangle = ClampAngle(q.eulerAngles.x, -MinclampLimit, MaxclampLimit);
-            qat = Quaternion.Euler(Xangle, mySpine.eulerAngles.y, mySpine.eulerAngles.z);
-            arrowShootPos.LookAt(FOV_Component.playerTarget.transform.GetChild(0).transform.position);
+            spineRotation = Quaternion.Euler(Xangle, mySpine.eulerAngles.y, mySpine.eulerAngles.z);
+            arrowShootPos.LookAt(FOV_Component.playerTarget.GetChild(0).position);
         }
 
         if (FOV_Component.playerInSight && !islastPosActivated && !meleeAttackActivated)
@@ -375,7 +375,7 @@ public class EnemyController : MonoBehaviour
                 agent.isStopped = true;
                 agent.SetDestination(transform.position);
                 character.EnemyMove(Vector3.zero, false, false);
-                mySpine.rotation = qat;
+                mySpine.rotation = spineRotation;
             }
             else if (requiredShootRange < arrowShootRange && Xangle >= 48)
             {                
@@ -480,23 +480,19 @@ public class EnemyController : MonoBehaviour
                     {
                         // Random.Range with ints excludes the max, so each call returns one fixed
                         // value: 1, 2, 1, 1. The attacks therefore alternate between 1 and 2.
-                        int _temp = Random.Range(1, 2);
-                        meleeAttackNo = _temp;
+                        meleeAttackNo = Random.Range(1, 2);
                     }
                     else if (meleeAttackNo == 1)
                     {
-                        int _temp = Random.Range(2, 3);
-                        meleeAttackNo = _temp;
+                        meleeAttackNo = Random.Range(2, 3);
                     }
                     else if (meleeAttackNo == 2)
                     {
-                        int _temp = Random.Range(1, 2);
-                        meleeAttackNo = _temp;
+                        meleeAttackNo = Random.Range(1, 2);
                     }
                     else if (meleeAttackNo == 3)
                     {
-                        int _temp = Random.Range(1, 2);
-                        meleeAttackNo = _temp;
+                        meleeAttackNo = Random.Range(1, 2);
                     }
                     anim.SetInteger("MeleeAttack", meleeAttackNo);
                 }
@@ -575,10 +571,10 @@ public class EnemyController : MonoBehaviour
         if (activateShooting == 0) {
             return;
         }
-        GameObject arrowInstance = (GameObject)Instantiate(arrowPrefab, arrowShootPos.TransformPoint(Vector3.forward), arrowShootPos.rotation);
+        GameObject arrowInstance = Instantiate(arrowPrefab, arrowShootPos.TransformPoint(Vector3.forward), arrowShootPos.rotation);
 
-        arrowInstance.transform.position = arrowShootPos.transform.TransformPoint(Vector3.forward);
-        arrowInstance.transform.rotation = arrowShootPos.transform.rotation;
+        arrowInstance.transform.position = arrowShootPos.TransformPoint(Vector3.forward);
+        arrowInstance.transform.rotation = arrowShootPos.rotation;
 
         // The force is arrowShootRange along the muzzle's forward, so a larger range value also
         // means a faster arrow.
@@ -671,7 +667,7 @@ public class EnemyController : MonoBehaviour
         transform.GetChild(1).gameObject.SetActive(false);
         transform.GetChild(0).gameObject.SetActive(false);
         GetComponent<Rigidbody>().freezeRotation = true;
-        GetComponent<EnemyController>().enabled = false;
+        enabled = false;
         GetComponent<ThirdPersonEnemyCharacter>().enabled = false;
         Invoke("RemoveBody", 5);
     }

@@ -31,6 +31,10 @@ namespace UnityEngine
         {
             return Engine.Clone(original, position, rotation);
         }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return (T)Engine.Clone(original, position, rotation);
+        }
 
         public static void Destroy(Object obj) { Engine.Destroy(obj, 0); }
         public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
