@@ -91,9 +91,9 @@ public class CustomControls : MonoBehaviour
     public AudioClip respawnClip;
     int storedTotalHealth;
     int storedTotalStamina;
-    int tempCurrentFullLife;
+    int startingHealth;
     Vector3 defaultStringPos;
-    int i;
+    int blinkCount;
     int saveLockForm;
 
     void Start()
@@ -128,7 +128,7 @@ public class CustomControls : MonoBehaviour
         staminaSlider.value = playerStamina;
 
         storedTotalHealth = playerHealth;
-        tempCurrentFullLife = storedTotalHealth;
+        startingHealth = storedTotalHealth;
 
         // handArrows needs at least as many entries as arrowsTPrefab, because the loop below
         // indexes it by i.
@@ -609,8 +609,7 @@ public class CustomControls : MonoBehaviour
     /// </summary>
     public void Respawn()
     {
-        int tempFullLife = tempCurrentFullLife * 50 / 100;
-        playerHealth = tempFullLife;
+        playerHealth = startingHealth * 50 / 100;
         healthSlider.value = playerHealth;
         staminaSlider.value = playerStamina;
         playerAnim.SetBool("Respawn", true);
@@ -650,14 +649,14 @@ public class CustomControls : MonoBehaviour
     /// </summary>
     IEnumerator PerformBlink()
     {
-        i = 0;
-        while (i < 5)
+        blinkCount = 0;
+        while (blinkCount < 5)
         {
             yield return new WaitForSeconds(0.4f);
             BodyMesh.gameObject.SetActive(false);
             BodyAmmunition.gameObject.SetActive(false);
             yield return new WaitForSeconds(0.4f);
-            i += 1;
+            blinkCount += 1;
             BodyMesh.gameObject.SetActive(true);
             BodyAmmunition.gameObject.SetActive(true);
         }
@@ -691,7 +690,7 @@ public class CustomControls : MonoBehaviour
     /// </summary>
     public bool PlayerHealthStatus()
     {
-        int LifeToCheck = tempCurrentFullLife * rewardRemainingLife[Mainmenu.selectedLevel] / 100;
+        int LifeToCheck = startingHealth * rewardRemainingLife[Mainmenu.selectedLevel] / 100;
         if (storedTotalHealth >= LifeToCheck)
         {
             return true;

@@ -125,28 +125,26 @@ public class Gameover : MonoBehaviour
     public void HandleVideoRewarded()
     {
 
-        int reworded=myAdController._AdController.RewaredVideoCase;
-        if (reworded == 2)
+        int videoCase=myAdController._AdController.RewaredVideoCase;
+        if (videoCase == 2)
         {
-            int incrementedvar = PlayerPrefs.GetInt("Arrowvideo");
-            incrementedvar = incrementedvar + 1;
-            PlayerPrefs.SetInt("Arrowvideo", incrementedvar);
+            int videosWatched = PlayerPrefs.GetInt("Arrowvideo") + 1;
+            PlayerPrefs.SetInt("Arrowvideo", videosWatched);
             FindObjectOfType<WeaponUpgrades>().deactivebutton();
             // The counter is never reset, so every view from the 40th on meets this test again.
-            if (incrementedvar >= 40)
+            if (videosWatched >= 40)
             {
                 FindObjectOfType<WeaponUpgrades>().RewardBow();
             }
             FindObjectOfType<Mainmenu>().chkremaningrwdvid();
         }
-        if(reworded == 3)
+        if(videoCase == 3)
         {
-            int incrementedvar = PlayerPrefs.GetInt("Bowvideo");
-            incrementedvar = incrementedvar + 1;
-            PlayerPrefs.SetInt("Bowvideo", incrementedvar);
+            int videosWatched = PlayerPrefs.GetInt("Bowvideo") + 1;
+            PlayerPrefs.SetInt("Bowvideo", videosWatched);
             FindObjectOfType<WeaponUpgrades>().deactivebutton();
             FindObjectOfType<Mainmenu>().chkremaningrwdvid();
-            if (incrementedvar >= 50)
+            if (videosWatched >= 50)
             {
                 FindObjectOfType<WeaponUpgrades>().RewardArrow();
             }
@@ -155,15 +153,13 @@ public class Gameover : MonoBehaviour
         // then it goes to level completion.
         if (gameoverReason >= 0 && !LevelCompletion.isLevelCompleted)
         {
-            Gameover component = FindObjectOfType<Gameover>();
-            component.SetReward();
+            FindObjectOfType<Gameover>().SetReward();
         }
         else
         {
             if (LevelCompletion.isLevelCompleted == true)
             {
-                LevelCompletion component = FindObjectOfType<LevelCompletion>();
-                component.SetReward();
+                FindObjectOfType<LevelCompletion>().SetReward();
             }
         }
 
@@ -249,7 +245,7 @@ public class Gameover : MonoBehaviour
 	}
 
 	public void RespawnPlayer(){
-		(playerControlComponent).transform.tag = "Untagged";
+		playerControlComponent.transform.tag = "Untagged";
 
 		CustomControls.isPlayerDead = false;
 		gameoverPanel.SetActive(false);
