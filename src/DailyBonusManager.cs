@@ -20,16 +20,16 @@ public class DailyBonusManager : MonoBehaviour
         // Counts calendar days since the last claim. 0 means already claimed today; 1 advances the
         // streak, wrapping 10 to 1; more than 1 restarts at day 1. With no saved claim, LastReward
         // reads 0, the 1970 epoch, so the streak restarts. The day is saved only when it is claimed.
-        int lastDay = CheckDayPassed();
+        int daysPassed = CheckDayPassed();
 
-        print("两次签到的间隔时间: " + lastDay);
+        print("两次签到的间隔时间: " + daysPassed);
 
-        if (lastDay < 1)
+        if (daysPassed < 1)
         {
             return; //今天已经签到
         }
 
-        else if (lastDay == 1)
+        else if (daysPassed == 1)
         {
             int index = PlayerPrefs.GetInt("DailyBonus") + 1;
             if (index > 10)
@@ -37,14 +37,13 @@ public class DailyBonusManager : MonoBehaviour
 
             streakDay = index;
         }
-        else if (lastDay > 1)
+        else if (daysPassed > 1)
         {
             streakDay = 1;
         }
 
-        int _reward = streakDay;
         // The streak day is 1-based and the item array 0-based. Items before it show as awarded.
-        RewardDailyBonus(_reward - 1);
+        RewardDailyBonus(streakDay - 1);
     }
 
     private void Update()
@@ -61,10 +60,9 @@ public class DailyBonusManager : MonoBehaviour
 
     int CheckDayPassed()
     {
-        long lastReward = (long)PlayerPrefs.GetInt("LastReward");
-        System.DateTime currentDate = UnixTimeToDateTime(lastReward);
-        int leftTime = (System.DateTime.Now.Date - currentDate.ToLocalTime().Date).Days;
-        return leftTime;
+        long lastReward = PlayerPrefs.GetInt("LastReward");
+        System.DateTime lastRewardDate = UnixTimeToDateTime(lastReward);
+        return (System.DateTime.Now.Date - lastRewardDate.ToLocalTime().Date).Days;
 
     }
 
@@ -107,8 +105,7 @@ public class DailyBonusManager : MonoBehaviour
 
     int DateTimeToUnixTime(System.DateTime dateTime)
     {
-        int unixTime = (int)(System.DateTime.UtcNow.Subtract(new System.DateTime(1970, 1, 1))).TotalSeconds;
-        return unixTime;
+        return (int)(System.DateTime.UtcNow.Subtract(new System.DateTime(1970, 1, 1))).TotalSeconds;
     }
 
     public System.DateTime UnixTimeToDateTime(long unixtime)

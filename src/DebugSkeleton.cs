@@ -23,9 +23,9 @@ public class DebugSkeleton : MonoBehaviour
             }
             Transform transform = (Transform)current;
             // Depth i picks colors[i % length], so an empty colors array throws.
-            Debug.DrawLine(trns.position, transform.position, colors[(i % Extensions.get_length((System.Array)colors))]);
+            Debug.DrawLine(trns.position, transform.position, colors[(i % Extensions.get_length(colors))]);
             UnityRuntimeServices.Update(enumerator, transform);
-            Gizmos.color = colors[(i % Extensions.get_length((System.Array)colors))];
+            Gizmos.color = colors[(i % Extensions.get_length(colors))];
             Gizmos.DrawLine(trns.position, transform.position);
             UnityRuntimeServices.Update(enumerator, transform);
             DrawToChildren(transform, (i + 1));

@@ -62,7 +62,7 @@ public class EnergyRefiller : MonoBehaviour
     {
         // The timer state is stored as an int because PlayerPrefs has no bool type; 1 means a
         // refill countdown was running.
-        timerActive = PlayerPrefs.GetInt("TimerActive") == 1 ? true : false;
+        timerActive = PlayerPrefs.GetInt("TimerActive") == 1;
         if (PlayerPrefs.HasKey("EnergyTimer"))
         {
             CheckRemainingTime();
@@ -175,8 +175,6 @@ public class EnergyRefiller : MonoBehaviour
     }
     public void AddPreviewBar()
     {
-        int currentEnergyBars = PlayerPrefs.GetInt("EnergyBar");                //Get current bar amount
-
         // The preview bar can't go past the real bar's maximum, so barsToRefill never asks for
         // more than fit.
         if (_purchasePreview.previewEnergyBar.barsAmount >= energyBar.maxBars)  //If preview max, then return
@@ -209,8 +207,6 @@ public class EnergyRefiller : MonoBehaviour
         long timestamp = PlayerPrefs.GetInt("EnergyTimer");
 
         long unixTimestampCurrent = DateTimeToUnixTime(DateTime.Now);
-
-        DateTime dateTime = UnixTimeToDateTime(timestamp);
 
         int barsNeedToFill = energyBar.maxBars - PlayerPrefs.GetInt("EnergyBar"); //Get maxBars - remaining bars that empty
 
@@ -401,19 +397,19 @@ public class EnergyRefiller : MonoBehaviour
         routine = StartCoroutine(TimerCoroutine((int)timeRemaining));
         print("TimeRemaining: " + timeRemaining);
     }
-    IEnumerator TimerCoroutine(int _tempTimer)
+    IEnumerator TimerCoroutine(int secondsLeft)
     {
         while (true)
         {
             yield return new WaitForSeconds(1);
 
-            _tempTimer--;
+            secondsLeft--;
 
-            SetTimerText(_tempTimer);
+            SetTimerText(secondsLeft);
 
             // When the count hits zero GainEnergy runs, and it either restarts this timer through
             // StartTimer or stops it at full.
-            if (_tempTimer <= 0)
+            if (secondsLeft <= 0)
             {
                 GainEnergy();
             }
@@ -425,9 +421,9 @@ public class EnergyRefiller : MonoBehaviour
         PlayerPrefs.SetInt("EnergyTimer", DateTimeToUnixTime(timerStartTime));
         print("TimePref: " + PlayerPrefs.GetInt("EnergyTimer"));
     }
-    void SetTimerText(int tempTimer)
+    void SetTimerText(int secondsLeft)
     {
-        TimeSpan time = TimeSpan.FromSeconds(tempTimer);
+        TimeSpan time = TimeSpan.FromSeconds(secondsLeft);
         // Shown as hh:mm:ss, so 70 seconds reads "00:01:10". At full energy the text is cleared.
         timerText.text = "Next Energy: " + string.Format("{0:D2}:{1:D2}:{2:D2}", time.Hours, time.Minutes, time.Seconds);
         if (PlayerPrefs.GetInt("EnergyBar") == energyBar.maxBars)

@@ -235,7 +235,7 @@ public class FieldOfView : MonoBehaviour {
                 // walls stop the alert.
                 notifyRaycaster.LookAt(notificationComponent.enemyFriends[i].GetComponent<EnemyController>().FOV_Component.transform);
 
-                if (Physics.Raycast(notifyRaycaster.position, notifyRaycaster.transform.forward, out enemyHitter))
+                if (Physics.Raycast(notifyRaycaster.position, notifyRaycaster.forward, out enemyHitter))
                 {
                     if (enemyHitter.transform.tag.Equals("Enemy") && notificationComponent.enemyFriends[i].GetComponent<EnemyController>().FOV_Component.playerTarget == null)        //If there is a transform
                     {
@@ -251,7 +251,7 @@ public class FieldOfView : MonoBehaviour {
         {
             // The radius is set just past the player's current distance (+5) with a 360 view, so
             // the next scan finds the player.
-            alertRadius = Vector3.Distance(this.gameObject.transform.position, staticPlayerTarget.transform.position) + 5f;
+            alertRadius = Vector3.Distance(transform.position, staticPlayerTarget.position) + 5f;
             viewAngle   = 360;
             controllerComponent.islastPosActivated   = false;
             controllerComponent.meleeAttackActivated = controllerComponent.islastPosActivated;

@@ -13,15 +13,15 @@ internal class FootStepSoundController
         public int lastClipIndex = -1;
         public float originalVolume = 1.0f;
         public bool footGrounded = false;
-        public FootStepSoundController(Transform t, AudioSource[] asrcs)
+        public FootStepSoundController(Transform t, AudioSource[] sources)
         {
             trans = t;
-            audioSources = asrcs;
-            if (asrcs.Length > 0)
+            audioSources = sources;
+            if (sources.Length > 0)
             {
                 // Volume of the first source is kept as the reference. With an empty array it
                 // stays 1.
-                originalVolume = asrcs[0].volume;
+                originalVolume = sources[0].volume;
             }
 
         }

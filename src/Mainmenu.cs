@@ -460,8 +460,8 @@ upgradeArcher.SetActive(false);
     {
        // A missing key reads as 0, so easy is highlighted by default. Values outside 0 to 2 leave
        // the images as they were.
-       int val = PlayerPrefs.GetInt("Difficulty");
-        if(val == 0)
+       int difficulty = PlayerPrefs.GetInt("Difficulty");
+        if(difficulty == 0)
         {
              easyOn.SetActive(true);  
             easyOff.SetActive(false);
@@ -470,7 +470,7 @@ upgradeArcher.SetActive(false);
             hardOn.SetActive(false);
             hardOff.SetActive(true);
         }
-        else if(val == 1)
+        else if(difficulty == 1)
         {
      
             easyOn.SetActive(false);
@@ -480,7 +480,7 @@ upgradeArcher.SetActive(false);
             hardOn.SetActive(false);
             hardOff.SetActive(true);
         }
-        else if(val ==2)
+        else if(difficulty ==2)
         {
             easyOn.SetActive(false);
             easyOff.SetActive(true);

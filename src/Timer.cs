@@ -17,7 +17,7 @@ public class Timer : MonoBehaviour
 	private int setSec;
 	private int secondsSpent;
 	private int totalTimeInSec;
-	private bool controller;
+	private bool nextMinute;
 	
 	 int currentIndex;
          public List<int> totalMint; 
@@ -30,7 +30,7 @@ public class Timer : MonoBehaviour
     {
 
         isTimeEnded = false;
-		controller = true;
+		nextMinute = true;
 		for(int i=0;i<totalMint.Count;i++)
 		{
 			if(Mainmenu.selectedLevel==i)
@@ -50,14 +50,14 @@ public class Timer : MonoBehaviour
 
     public void CountDown()
     {
-		// When controller is true, one minute is taken and setSec reloads to 59; otherwise setSec
+		// When nextMinute is true, one minute is taken and setSec reloads to 59; otherwise setSec
 		// ticks down, and reaching 0 takes the next minute on the next tick, so a minute is 60 ticks.
-		if(controller == true)
+		if(nextMinute == true)
 		{
 			if(totalMint[currentIndex] > 0)
 			{
 				totalMint[currentIndex] --;
-				controller = false;
+				nextMinute = false;
 				setSec = 59;
 			}
 			else
@@ -72,7 +72,7 @@ public class Timer : MonoBehaviour
 				{
 					isTimeEnded = true;
 
-					gameObject.GetComponent<Gameover>().activateGameoverPanel();
+					GetComponent<Gameover>().activateGameoverPanel();
 				}
 			}
 		}
@@ -84,7 +84,7 @@ public class Timer : MonoBehaviour
 			}
 			if(setSec == 0)
 			{
-				controller = true;
+				nextMinute = true;
 			}
 		}
 
@@ -116,7 +116,7 @@ public class Timer : MonoBehaviour
 
     public void GrantExtraTimer()
     {
-        controller = true;
+        nextMinute = true;
         isTimeEnded = false;
 		// Replaces the remaining minutes rather than adding to them.
 		totalMint[currentIndex]=rewardTimer;

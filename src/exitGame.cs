@@ -12,7 +12,7 @@ public class exitGame : MonoBehaviour {
 
     [Space(2)]
     public GameObject gameExit_canvas;
-    GameObject tempGameObject;
+    GameObject lastShownCanvas;
     [Space(2)]
     public List<GameObject> otherCanvas;
     public GameObject mainArcher;
@@ -45,7 +45,7 @@ public class exitGame : MonoBehaviour {
             {
                 // Only the last active canvas in the list is remembered; it is the one restored
                 // when the panel is closed.
-                tempGameObject = otherCanvas[i];
+                lastShownCanvas = otherCanvas[i];
             }
             otherCanvas[i].SetActive(false);
         }
@@ -59,15 +59,15 @@ public class exitGame : MonoBehaviour {
     {
         AudioManagerComponent.ButtonTapSound();
         gameExit_canvas.SetActive(false);
-        tempGameObject.SetActive(true);
+        lastShownCanvas.SetActive(true);
 
         // The archer matching the restored canvas comes back: index 0 brings the main archer,
         // index 2 the upgrade archer. This needs at least three entries in the list.
-        if (tempGameObject == otherCanvas[0])
+        if (lastShownCanvas == otherCanvas[0])
         {
             mainArcher.SetActive(true);
         }
-        else if (tempGameObject == otherCanvas[2])
+        else if (lastShownCanvas == otherCanvas[2])
         {
             upgradeArcher.SetActive(true);
         }
