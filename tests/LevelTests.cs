@@ -246,7 +246,7 @@ public class LevelTests
         Play.Level();
         Enemy(1).Health = 5;
         Vector3 head = Enemy(1).headCollider.position;
-        GameObject arrow = (GameObject)Object.Instantiate(Player.arrowsTPrefab[0], head + new Vector3(0, 0, -2), Quaternion.identity);
+        GameObject arrow = Object.Instantiate(Player.arrowsTPrefab[0], head + new Vector3(0, 0, -2), Quaternion.identity);
         arrow.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 30);
         Play.Do("wait 0.2");
         Assert.Equal(1, PlayerPrefs.GetInt("TotalHeadshots"));
